@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace Mivolin.Application.Common;
+
+/// <summary>
+/// ToString produces compact JSON of the runtime type, which is useful for logging a query.
+/// </summary>
+public abstract class BaseQuery
+{
+    public override string ToString()
+    {
+        return JsonConvert.SerializeObject(this, Formatting.None);
+    }
+}
