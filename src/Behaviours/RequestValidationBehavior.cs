@@ -27,13 +27,13 @@ public class RequestValidationBehavior<TRequest, TResponse> : IPipelineBehavior<
         if (request is IManualValidationRequest)
             return await next();
 
-        var context = new ValidationContext<TRequest>(request);
         List<FluentValidation.Results.ValidationFailure> errors = new();
-        // The validators run one after another with a shared context, so every error is collected
-        // and none stops the loop early.
+        // The validators run one after another, each with a context of its own, since a shared
+        // context would repeat the earlier failures; every error is collected and none stops the
+        // loop early.
         foreach (var validator in _validators)
         {
-            var result = await validator.ValidateAsync(context, cancellationToken);
+            var result = await validator.ValidateAsync(request, cancellationToken);
             if (!result.IsValid)
                 errors.AddRange(result.Errors);
         }

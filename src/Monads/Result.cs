@@ -1,3 +1,4 @@
+using MediatR;
 using Mivolin.Application.Common.Enums;
 
 namespace Mivolin.Application.Common.Monads;
@@ -16,7 +17,7 @@ public record Result : BaseResult<Unit>
     public Result<B> Map<B>(Func<B> mapper)
     {
         // On failure the mapper is not called, and the existing exception carries over.
-        return IsSuccess ? new Result<B>(ResultState.Success, mapper(), null) : new Result<B>(ResultState.Failure, default, Exception!);
+        return IsSuccess ? new Result<B>(ResultState.Success, mapper(), null) : new Result<B>(ResultState.Faulted, default, Exception!);
     }
 
     public async Task<Result<B>> Map<B>(Func<Task<B>> mapper)
@@ -124,7 +125,7 @@ public record Result : BaseResult<Unit>
 
     public static Result Failure(Exception exception)
     {
-        return new Result(ResultState.Failure, exception);
+        return new Result(ResultState.Faulted, exception);
     }
 
     /// <summary>

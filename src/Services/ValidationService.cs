@@ -23,13 +23,13 @@ public class ValidationService<T> : IValidationService<T> where T : class
     {
         result = Result.Success();
 
-        // A single context is shared across all validators.
-        var context = new ValidationContext<T>(request);
+        // Each validator gets a context of its own, since a shared one would repeat the earlier
+        // failures.
         var errors = new List<ValidationFailure>();
 
         foreach (var validator in validators)
         {
-            var validationResult = validator.Validate(context);
+            var validationResult = validator.Validate(request);
 
             if (!validationResult.IsValid)
             {
@@ -41,7 +41,7 @@ public class ValidationService<T> : IValidationService<T> where T : class
         if (errors.Count > 0)
         {
             // All failures are combined into one exception that is carried by the failed result.
-            var exception = new ValidationException(errors);
+            var exception = new Common.Exceptions.ValidationException(errors);
             result = Result.Failure(exception);
 
             return false;

@@ -1,0 +1,11 @@
+namespace Mivolin.Application.Common.Helpers.ProductIdHelpers;
+
+public class PhotoBookIdHelper : ProductIdHelper
+{
+    public const string ProductPrefix = "PB";
+
+    public PhotoBookIdHelper()
+        : base(ProductPrefix)
+    {
+    }
+}
