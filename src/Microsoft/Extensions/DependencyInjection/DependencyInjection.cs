@@ -39,6 +39,7 @@ public static class DependencyInjection
         {
             configuration.GetSection("Services:Webpack").Bind(options);
         });
+        services.AddHttpClient();
 
         services.AddScoped<IWebpackDataLoader, WebpackDataLoader>();
 
