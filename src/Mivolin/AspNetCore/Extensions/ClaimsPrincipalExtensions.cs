@@ -268,7 +268,7 @@ public static class ClaimsPrincipalExtensions
             // The text is parsed with the current culture, so the accepted date format depends on
             // the server's culture. A value that does not parse throws.
             result = DateTime.Parse(temp);
-            DateTime.SpecifyKind(result.Value, DateTimeKind.Utc);
+            result = DateTime.SpecifyKind(result.Value, DateTimeKind.Utc);
         }
 
         return result;
