@@ -23,7 +23,7 @@ public sealed class StaticDataLoader : IStaticDataLoader
         var item = await cache.AddOrUpdate(
             uri,
             async _ => await GetItemAsync(null),
-            async (_, current) => await GetItemAsync(await current)
+            async (_, current) => await GetItemAsync(current.IsFaulted || current.IsCanceled ? null : await current)
         );
 
         return item.Data;

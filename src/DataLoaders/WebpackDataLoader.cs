@@ -22,6 +22,11 @@ public sealed class WebpackDataLoader : IWebpackDataLoader
     public async Task<string[]> GetChunksAsync(string appName, string type, string entrypoint)
     {
         var dictUri = new Uri(options.Value.EntrypointRootUri, entrypoint);
+        if (cache.TryGetValue(dictUri, out var cached) && (cached.IsFaulted || cached.IsCanceled))
+        {
+            cache.TryRemove(KeyValuePair.Create(dictUri, cached));
+        }
+
         var items = await cache.GetOrAdd(dictUri, async _ =>
         {
             var str = await staticDataLoader.GetAsync(dictUri);

@@ -1,6 +1,7 @@
 namespace Mivolin.Application.Common.DataLoaders;
 
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using HtmlAgilityPack;
 using Microsoft.AspNetCore.Http;
@@ -109,6 +110,7 @@ public class WordpressDataLoader : IWordpressDataLoader
 
         using var client = httpClientFactory.CreateClient("WordpressDataLoader");
         using var response = await client.SendAsync(request);
+        response.EnsureSuccessStatusCode();
 
         return await response.Content.ReadAsStringAsync();
     }
@@ -125,6 +127,11 @@ public class WordpressDataLoader : IWordpressDataLoader
 
             if (headers.Length > 0)
             {
+                if (IPEndPoint.TryParse(headers[0], out var endPoint))
+                {
+                    return endPoint.Address.ToString();
+                }
+
                 var ipAddresses = headers[0].Split(':', StringSplitOptions.RemoveEmptyEntries);
                 if (ipAddresses.Length == 0)
                 {

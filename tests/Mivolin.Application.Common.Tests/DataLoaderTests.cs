@@ -32,27 +32,34 @@ public class DataLoaderTests
     [Fact]
     public async Task StaticDataIsRevalidatedWithItsETag()
     {
-        var handler = new FakeHttpHandler(request => request.Headers.IfNoneMatch.Contains(new EntityTagHeaderValue("\"v1\""))
+        var up = false;
+        var handler = new FakeHttpHandler(request => !up ? new HttpResponseMessage(HttpStatusCode.ServiceUnavailable)
+            : request.Headers.IfNoneMatch.Contains(new EntityTagHeaderValue("\"v1\""))
             ? new HttpResponseMessage(HttpStatusCode.NotModified)
             : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("data"), Headers = { ETag = new EntityTagHeaderValue("\"v1\"") } });
         var loader = Build(handler, s => s.AddWebpackDataLoader(configuration)).GetRequiredService<IStaticDataLoader>();
         var uri = new Uri("http://assets.test/data.json");
 
+        await Assert.ThrowsAsync<HttpRequestException>(() => loader.GetAsync(uri));
+        up = true;
         Assert.Equal("data", await loader.GetAsync(uri));
         Assert.Equal("data", await loader.GetAsync(uri));
 
-        Assert.Empty(handler.Requests[0].Headers.IfNoneMatch);
-        Assert.Equal("\"v1\"", Assert.Single(handler.Requests[1].Headers.IfNoneMatch).Tag);
+        Assert.Empty(handler.Requests[1].Headers.IfNoneMatch);
+        Assert.Equal("\"v1\"", Assert.Single(handler.Requests[2].Headers.IfNoneMatch).Tag);
     }
 
     [Fact]
     public async Task WebpackChunksComeFromTheEntrypointsFile()
     {
-        var handler = new FakeHttpHandler(request => request.RequestUri!.AbsolutePath == "/build/entrypoints.json"
+        var up = false;
+        var handler = new FakeHttpHandler(request => up && request.RequestUri!.AbsolutePath == "/build/entrypoints.json"
             ? Answer("{\"shop\":{\"js\":[\"/build/runtime.js\",\"/build/shop.js\"],\"css\":[\"/build/shop.css\"]}}")
             : new HttpResponseMessage(HttpStatusCode.NotFound));
         var loader = Build(handler, s => s.AddWebpackDataLoader(configuration)).GetRequiredService<IWebpackDataLoader>();
 
+        await Assert.ThrowsAsync<HttpRequestException>(() => loader.GetChunksAsync("shop", "js", "entrypoints.json"));
+        up = true;
         Assert.Equal(new[] { "/build/runtime.js", "/build/shop.js" }, await loader.GetChunksAsync("shop", "js", "entrypoints.json"));
         Assert.Equal(new[] { "/build/shop.css" }, await loader.GetChunksAsync("shop", "css", "entrypoints.json"));
         Assert.Empty(await loader.GetChunksAsync("shop", "map", "entrypoints.json"));
@@ -62,7 +69,9 @@ public class DataLoaderTests
     [Fact]
     public async Task WordpressHeaderAndFooterAreCutFromItsPages()
     {
-        var handler = new FakeHttpHandler(request => Answer(request.RequestUri!.AbsolutePath == "/header"
+        var up = false;
+        var handler = new FakeHttpHandler(request => !up ? new HttpResponseMessage(HttpStatusCode.NotFound) { Content = new StringContent("<html><body>Not found</body></html>") }
+            : Answer(request.RequestUri!.AbsolutePath == "/header"
             ? "<html><head><title>Shop</title><meta name=\"a\"></head><body><header>Top</header></body></html>"
             : "<html><body><main>Page</main><footer>Bottom</footer><script src=\"wp.js\"></script></body></html>"));
         var provider = Build(handler, s => s.AddWordpressDataLoader(configuration).AddHttpContextAccessor().AddMemoryCache());
@@ -74,14 +83,16 @@ public class DataLoaderTests
         await Assert.ThrowsAsync<InvalidOperationException>(loader.LoadHeaderAsync);
         await Assert.ThrowsAsync<InvalidOperationException>(loader.LoadFooterAsync);
         provider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
+        await Assert.ThrowsAsync<HttpRequestException>(loader.LoadHeaderAsync);
+        up = true;
 
         Assert.Equal("<meta name=\"a\"><header>Top</header>", await loader.LoadHeaderAsync());
         Assert.Equal("<footer>Bottom</footer><script src=\"wp.js\"></script>", await loader.LoadFooterAsync());
         Assert.Equal("<meta name=\"a\"><header>Top</header>", await loader.LoadHeaderAsync());
 
-        Assert.Equal(2, handler.Requests.Count);
-        Assert.Equal("http://wp.test/header", handler.Requests[0].RequestUri!.ToString());
-        Assert.Equal("shop.test", handler.Requests[0].Headers.Host);
-        Assert.Equal("192.0.2.7", Assert.Single(handler.Requests[0].Headers.GetValues("HTTP_X_FORWARDED_FOR")));
+        Assert.Equal(3, handler.Requests.Count);
+        Assert.Equal("http://wp.test/header", handler.Requests[1].RequestUri!.ToString());
+        Assert.Equal("shop.test", handler.Requests[1].Headers.Host);
+        Assert.Equal("192.0.2.7", Assert.Single(handler.Requests[1].Headers.GetValues("HTTP_X_FORWARDED_FOR")));
     }
 }
