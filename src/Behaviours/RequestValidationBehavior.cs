@@ -43,8 +43,6 @@ public class RequestValidationBehavior<TRequest, TResponse> : IPipelineBehavior<
         if (errors.Any())
             throw new Common.Exceptions.ValidationException(errors);
 
-        var resp = await next();
-
-        return resp;
+        return await next();
     }
 }
