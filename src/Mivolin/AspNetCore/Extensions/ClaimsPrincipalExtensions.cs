@@ -152,9 +152,9 @@ public static class ClaimsPrincipalExtensions
     {
         // A missing claim counts as false. A value that is not a boolean throws from the
         // conversion.
-        var temp = principal.GetSafePixClaimValue<bool>(PixClaimTypes.PixIsFirstLogIn);
+        var isFirstLogIn = principal.GetSafePixClaimValue<bool>(PixClaimTypes.PixIsFirstLogIn);
 
-        return temp.HasValue && temp.Value;
+        return isFirstLogIn.HasValue && isFirstLogIn.Value;
     }
 
     public static string? GAWCampaign(this ClaimsPrincipal principal)
@@ -260,14 +260,14 @@ public static class ClaimsPrincipalExtensions
 
     public static DateTime? ExpireIn(this ClaimsPrincipal principal)
     {
-        var temp = principal.GetPixClaimValue(PixClaimTypes.PixExpireIn);
+        var expireIn = principal.GetPixClaimValue(PixClaimTypes.PixExpireIn);
 
         DateTime? result = null;
-        if (!string.IsNullOrEmpty(temp))
+        if (!string.IsNullOrEmpty(expireIn))
         {
             // The text is parsed with the current culture, so the accepted date format depends on
             // the server's culture. A value that does not parse throws.
-            result = DateTime.Parse(temp);
+            result = DateTime.Parse(expireIn);
             result = DateTime.SpecifyKind(result.Value, DateTimeKind.Utc);
         }
 
